@@ -8,7 +8,7 @@ using MITETOR.NGPCollectInfoCommons.Interfaces;
 
 namespace MITETOR.NGPCollectInfoCommons.Validators
 {
-	public class XmlValidator : MITETOR.NGPCollectInfoCommons.Interfaces.IXmlValidator
+	public class XmlValidator : MITETOR.NGPCollectInfoCommons.Interfaces.IXmlValidator, MITETOR.NGPCollectInfoCommons.Interfaces.IValidator<string>
 	{
 		private ISchemaProvider _schemaProvider;
 

@@ -71,7 +71,7 @@ namespace Tests
             cache.SaveSchema("<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"CollectedInfo\" /></xs:schema>", uri);
 
             // With no service to download from, only the cache can give the schema.
-            Assert.Equal(1, new SchemaProvider(null, cache, new SchemaConverter(), uri).DefaultSchema.Items.Count);
+            Assert.Single(new SchemaProvider(null, cache, new SchemaConverter(), uri).DefaultSchema.Items);
         }
     }
 }

@@ -102,6 +102,45 @@ namespace Tests
         }
 
         [Fact]
+        public void AProfileThatAlreadyCarriesItsNewNameKeepsItsConfig()
+        {
+            WriteProfile("p1", "DUAL", "350000+Internal Storage");
+            WriteConfig("350000+Internal Storage.config", "ProfileSettings", "BackupReminder", "2");
+
+            Run(newRoot, OldRoot);
+
+            Assert.Equal("1", Settings("350000+Internal Storage.config")["BackupReminder"]);
+        }
+
+        [Fact]
+        public void AProfileConfigThatWasNotSavedUnderTheNewNameIsKept()
+        {
+            WriteProfile("p1", "DUAL", "Phone");
+            File.WriteAllText(Path.Combine(newRoot, "Phone.config"), "<configuration />");
+
+            Run(newRoot, OldRoot);
+
+            Assert.True(File.Exists(Path.Combine(newRoot, "Phone.config")));
+        }
+
+        [Fact]
+        public void AnInsertedSettingTakesTheInterpretersOwnValueOfItsType()
+        {
+            WriteConfig("Profile.config", "ProfileSettings", "BackupReminder", "0");
+            Run(newRoot, OldRoot);
+            // The interpreter's own user settings, saved by that run, now hold a sync date.
+            string userConfig = Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Single();
+            XDocument own = XDocument.Load(userConfig);
+            own.Descendants("setting").Single(setting => (string)setting.Attribute("name") == "LastestSyncDate").SetElementValue("value", "5");
+            own.Save(userConfig);
+            WriteConfig("Profile.config", "ProfileSettings", "BackupReminder", "0");
+
+            Run(newRoot, OldRoot);
+
+            Assert.Equal("5", Settings("Profile.config")["LastestSyncDate"]);
+        }
+
+        [Fact]
         public void ProfilesOfOtherModelsKeepTheirNames()
         {
             WriteProfile("p1", "SINGLE", "Phone");

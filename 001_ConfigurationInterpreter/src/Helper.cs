@@ -87,10 +87,14 @@ namespace ConfigurationInterpreter
 
         /// <summary>
         /// Maps an old config file name to its new one, for example "Old.config" to "123+Internal
-        /// Storage.config". It is filled by PrepareSaveStrategy and read by SaveUserConfig and
-        /// DeleteOldConfigFiles.
+        /// Storage.config". It is filled by PrepareSaveStrategy and read by SaveUserConfig.
         /// </summary>
         private IDictionary<string, string> MappedConfigName = new Dictionary<string, string>();
+        /// <summary>
+        /// Old config file names whose copy was saved under a different new name by SaveUserConfig;
+        /// DeleteOldConfigFiles deletes only these.
+        /// </summary>
+        private IList<string> SavedConfigNames = new List<string>();
         private string lastUsedProfile = string.Empty;
         private IList<LastUsedProfile> lastDualVolumeUserdProfileList = new List<LastUsedProfile>();
         /// <summary>
@@ -216,6 +220,12 @@ namespace ConfigurationInterpreter
                                 Trace.WriteLine(string.Format("After pdate db, bstrIMEI ={0}, bstrModel = {1}, bstrMPTID = {2}, bstrName = {3}, bstrProfileID = {4}, bstrSN = {5}",
                                     profileInfo.bstrIMEI, profileInfo.bstrModel, profileInfo.bstrMPTID, profileInfo.bstrName, profileInfo.bstrProfileID, profileInfo.bstrSN));
                                 dbAccess.ProfileAccess.ModifyProfileByID(ref errcode, profileInfo.bstrProfileID, ref profileInfo);
+                                // The database kept the old name, so the config keeps it too.
+                                if (errcode != 0)
+                                {
+                                    MappedConfigName.Remove(lastUsedProfile.OriginalUserdProfile + ".config");
+                                    LastDualVolumeUserdProfileList.Remove(lastUsedProfile);
+                                }
                             }
                         }
                         // Close runs only when the loop finishes without an exception.
@@ -231,12 +241,12 @@ namespace ConfigurationInterpreter
         }
 
         /// <summary>
-        /// Runs only after every file is saved, so each old file is deleted only after its renamed
-        /// copy could be written. Failures are logged per file and do not stop the rest.
+        /// Runs only after every file is saved, and deletes only the old files whose renamed copy
+        /// was written. Failures are logged per file and do not stop the rest.
         /// </summary>
         private void DeleteOldConfigFiles()
         {
-            IList<string> lstOldNames = MappedConfigName.Keys.ToList<string>();
+            IList<string> lstOldNames = SavedConfigNames;
             for (int index = 0; index < lstOldNames.Count; index++)
             {
                 string oldFilePath = Path.Combine(SourceEntry.NEWROOTPATH,lstOldNames[index]);
@@ -330,6 +340,11 @@ namespace ConfigurationInterpreter
                 string newUserConfigFilePath = Path.Combine(SourceEntry.NEWROOTPATH, MappedConfigName[userConfigFileName]);
                 Trace.WriteLine("Save as " + newUserConfigFilePath);
                 userConfig.SaveAs(newUserConfigFilePath, ConfigurationSaveMode.Modified);
+                // A file that already carries its new name was saved in place and must stay.
+                if (string.Compare(userConfigFileName, MappedConfigName[userConfigFileName], true) != 0)
+                {
+                    SavedConfigNames.Add(userConfigFileName);
+                }
             }
             else
             {
@@ -385,10 +400,9 @@ namespace ConfigurationInterpreter
 
             foreach (SettingsProperty child in Configurations.ApplicationSettings.Default.Properties)
             {
-                // This check is case-sensitive, while the insert check uses a case-insensitive
-                // compare. An element whose name differs only in case is deleted here and is not
-                // re-inserted for that name.
-                if (element.Name == child.Name)
+                // Names are matched without regard to case, as the insert check does, so an
+                // element whose name differs only in case is kept and not inserted again.
+                if (string.Compare(element.Name, child.Name, true) == 0)
                 {
                     isDeleted = false;
                     break;
@@ -404,7 +418,7 @@ namespace ConfigurationInterpreter
 
             foreach (SettingsProperty child in Configurations.ProfileSettings.Default.Properties)
             {
-                if (element.Name == child.Name)
+                if (string.Compare(element.Name, child.Name, true) == 0)
                 {
                     isDeleted = false;
                     break;
@@ -493,7 +507,7 @@ namespace ConfigurationInterpreter
             try
             {
                 StoredSetting storedSetting = new StoredSetting(propertyValue.Property.SerializeAs,
-                                                    SerializeToXmlElement(propertyValue.Property, propertyValue.PropertyValue));
+                                                    SerializeToXmlElement(propertyValue.Property, propertyValue.SerializedValue));
                 SettingElementCollection settings = clientSettingsSection.Settings;
                 SettingElement newSettingElement = new SettingElement(propertyValue.Name, propertyValue.Property.SerializeAs);
                 // toBeSavedSetting is created but never used.
@@ -757,13 +771,13 @@ namespace ConfigurationInterpreter
                 }
 				FileInfoList.Clear();
 
-                // Scanning stops at the first directory that does not exist, and any later
-                // directories are not searched.
+                // A directory that does not exist is skipped, and the later directories are still
+                // searched.
                 for (int index = 0; index < directoryInfoList.Length; index++)
                 {
                     if (!directoryInfoList[index].Exists)
                     {
-                        return FileInfoList;
+                        continue;
                     }
 
                     // GetFileSystemInfos returns an array, which fits IList. The pattern can also

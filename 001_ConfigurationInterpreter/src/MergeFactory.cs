@@ -106,9 +106,11 @@ namespace ConfigurationInterpreter
                     string tempStrLastUsedProfile = string.Empty;
                     try
                     {
-                        // The replace runs over the full path, so a folder whose name contains the
-                        // profile name is renamed too.
-                        tempStrLastUsedProfile = returnSettingElement.Value.ValueXml.InnerText.Replace(lastUsedProfile.OriginalUserdProfile, lastUsedProfile.UpdatedUserdProfile);
+                        // The replace runs over the file name alone, so a folder whose name contains
+                        // the profile name keeps it.
+                        string fileName = Path.GetFileName(returnSettingElement.Value.ValueXml.InnerText);
+                        tempStrLastUsedProfile = returnSettingElement.Value.ValueXml.InnerText.Substring(0, returnSettingElement.Value.ValueXml.InnerText.Length - fileName.Length)
+                            + fileName.Replace(lastUsedProfile.OriginalUserdProfile, lastUsedProfile.UpdatedUserdProfile);
                     }
                     catch (Exception exc)
                     {

@@ -25,9 +25,9 @@ namespace ConfigurationInterpreter
     /// </summary>
     internal static class SourceEntry
     {
-        internal static readonly string NEWAPPDATAPATH = @"C:\Users\jdoe\AppData\Local\Pritatro\Pritatro Media Link Lite";
+        internal static readonly string NEWAPPDATAPATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Pritatro\Pritatro Media Link Lite");
 
-        internal static readonly string OLDAPPDATAPATH = @"C:\Users\jdoe\AppData\Local\Pritatro\Pritatro Media Link";
+        internal static readonly string OLDAPPDATAPATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Pritatro\Pritatro Media Link");
 
         internal static string NEWROOTPATH = string.Empty;
 

@@ -5,6 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using MITETOR.NGPCollectInfoClient.Model.Providers;
+using MITETOR.NGPCollectInfoClient.Model.Web;
+using MITETOR.NGPCollectInfoCommons.Tools;
 using Xunit;
 
 namespace Tests
@@ -125,6 +128,14 @@ namespace Tests
 
             Assert.Equal(new[] { "InvalidXml", "InvalidXml", "FileSizeExceeded", "NoError", "RequestRateExceeded" },
                 Send("", "<Other/>", tooLarge, ValidXml, ValidXml).Take(5));
+        }
+
+        [Fact]
+        public void N1_ASchemaProviderWithoutACacheDownloadsTheSchema()
+        {
+            string uri = "https://localhost:" + service.Port + "/NGP/1.0/schema";
+
+            Assert.NotEmpty(new SchemaProvider(new CollectInfoServiceProxy(null, null, null, null, uri), null, new SchemaConverter(), uri).DefaultSchema.Items);
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace MITETOR.NGPCollectInfoCommons.Data
 
 		public override bool Equals(object obj)
 		{
-			if (obj == null)
+			if (!(obj is KeyValuePair))
 				return false;
 			else
 				return ((obj as KeyValuePair).Key == Key && (obj as KeyValuePair).Value == Value);

@@ -64,13 +64,14 @@ namespace MITETOR.NGPCollectInfoCommons.IO
 
         public bool FileExists( string filename )
         {
-            // GetFileNames treats the argument as a search pattern, so the exact comparison below
-            // filters out wildcard matches.
+            // GetFileNames treats the argument as a search pattern and returns names without their
+            // directory, so the exact comparison below is with the name alone and filters out
+            // wildcard matches.
             string[] fileNames = IsolatedStorage.GetFileNames( filename );
 
             foreach( string file in fileNames )
             {
-                if( file == filename )
+                if( file == Path.GetFileName( filename ) )
                 {
                     return true;
                 }

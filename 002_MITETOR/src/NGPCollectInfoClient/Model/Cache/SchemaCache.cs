@@ -61,6 +61,7 @@ namespace MITETOR.NGPCollectInfoClient.Model.Cache
             // different files on different systems.
             _secureBytes = System.Text.Encoding.Default.GetBytes( uri );
             hashedBytes = hasher.ComputeHash( _secureBytes );
+            hasher.Clear();
             StringBuilder stringBuilder = new StringBuilder( System.BitConverter.ToString( hashedBytes ) );
 
             stringBuilder.Append( extension );

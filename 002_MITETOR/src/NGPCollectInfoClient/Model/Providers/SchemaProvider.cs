@@ -119,8 +119,9 @@ namespace MITETOR.NGPCollectInfoClient.Model.Providers
 
         private void CacheDefaultSchema()
         {
-            // Skipping when nothing was loaded keeps an empty or null schema out of the cache.
-            if( _defaultSchema == null || string.IsNullOrEmpty( _defaultSchemaUri ) )
+            // Skipping when nothing was loaded keeps an empty or null schema out of the cache; with
+            // no cache there is nothing to save to.
+            if( _schemaCache == null || _defaultSchema == null || string.IsNullOrEmpty( _defaultSchemaUri ) )
             {
                 return;
             }

@@ -39,8 +39,6 @@ namespace ConfigurationInterpreter
         internal void InitLocalSettings()
         {
             Trace.WriteLine("Start InitLocalSettings");
-            // curCount is read but never used after this point.
-            int curCount = Configurations.ApplicationSettings.Default.PropertyValues.Count;
             string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             // Both branches assign the same backup path, so the OS version check has no effect on
             // the result.
@@ -58,7 +56,8 @@ namespace ConfigurationInterpreter
             // processed.
             Configurations.ProfileSettings.Default.Save();
 
-			// prevCount holds the last used profile ID but is never used after this point.
+			// prevCount is never used, but this read loads the application settings before any
+			// config file is opened; under Mono, loaded later, they come up empty and none is inserted.
 			int prevCount = Configurations.ApplicationSettings.Default.LastUsedProfileID;
         }
 
@@ -69,7 +68,7 @@ namespace ConfigurationInterpreter
         string[] sectionRegions = new string[] {"userSettings/Ellemex.MML.Infrastructure.ProfileSettings",
                                                 "userSettings/Ellemex.MML.Infrastructure.ApplicationSettings"};
         /// <summary>
-        /// Unused in the shown code; GetExistConfigFiles scans only the top level of each
+        /// Unused; GetExistConfigFiles scans only the top level of each
         /// directory.
         /// </summary>
         const bool isNeedRecursion = false;
@@ -157,8 +156,6 @@ namespace ConfigurationInterpreter
                 document.Load(appSettingsConfigPath);
 
                 XmlNodeList xmlNodeList = document.GetElementsByTagName("setting");
-                int count = xmlNodeList.Count;
-
                 foreach (XmlNode node in xmlNodeList)
                 {
                     // A setting element without a name attribute throws here, and the catch below
@@ -246,10 +243,9 @@ namespace ConfigurationInterpreter
         /// </summary>
         private void DeleteOldConfigFiles()
         {
-            IList<string> lstOldNames = SavedConfigNames;
-            for (int index = 0; index < lstOldNames.Count; index++)
+            for (int index = 0; index < SavedConfigNames.Count; index++)
             {
-                string oldFilePath = Path.Combine(SourceEntry.NEWROOTPATH,lstOldNames[index]);
+                string oldFilePath = Path.Combine(SourceEntry.NEWROOTPATH,SavedConfigNames[index]);
                 if (File.Exists(oldFilePath))
                 {
                     try
@@ -510,8 +506,6 @@ namespace ConfigurationInterpreter
                                                     SerializeToXmlElement(propertyValue.Property, propertyValue.SerializedValue));
                 SettingElementCollection settings = clientSettingsSection.Settings;
                 SettingElement newSettingElement = new SettingElement(propertyValue.Name, propertyValue.Property.SerializeAs);
-                // toBeSavedSetting is created but never used.
-                SettingsPropertyValue toBeSavedSetting = new SettingsPropertyValue(propertyValue.Property);
                 newSettingElement.Value.ValueXml = storedSetting.Value;
 
                

@@ -16,10 +16,8 @@ namespace MITETOR.NGPCollectInfoCommons.Tools
 		public T DeserializeFromXml<T>(Stream stream)
 			where T : new()
 		{
-			T itemToRead = new T();
 			XmlSerializer deserializer = new XmlSerializer(typeof(T));
-			itemToRead = (T)deserializer.Deserialize(stream);
-			return (T)itemToRead;
+			return (T)deserializer.Deserialize(stream);
 		}
 
 		/// <summary>

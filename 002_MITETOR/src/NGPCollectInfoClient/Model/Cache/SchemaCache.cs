@@ -54,13 +54,13 @@ namespace MITETOR.NGPCollectInfoClient.Model.Cache
 
         private string GetHashedFilename( string uri, string extension )
         {
-            byte[] hashedBytes, _secureBytes;
+            byte[] hashedBytes, uriBytes;
             MD5 hasher = new MD5CryptoServiceProvider();
 
             // Encoding.Default depends on the machine's code page, so a non-ASCII URI can map to
             // different files on different systems.
-            _secureBytes = System.Text.Encoding.Default.GetBytes( uri );
-            hashedBytes = hasher.ComputeHash( _secureBytes );
+            uriBytes = System.Text.Encoding.Default.GetBytes( uri );
+            hashedBytes = hasher.ComputeHash( uriBytes );
             hasher.Clear();
             StringBuilder stringBuilder = new StringBuilder( System.BitConverter.ToString( hashedBytes ) );
 

@@ -8,7 +8,7 @@ namespace MITETOR.NGPCollectInfoClient.Model.Validators
 {
 	public class SecureConnectionValidator : MITETOR.NGPCollectInfoClient.Model.Interfaces.ISecureConnectionValidator
 	{
-		#region ISecureCOnnectionValidator Members
+		#region ISecureConnectionValidator Members
 
 		public bool IsSecureURL(string url)
 		{

@@ -44,7 +44,7 @@ namespace MITETOR.NGPCollectInfoClient.Model.Web
 			set { _requestRateValidator = value; }
 		}
 
-        #region ICollectInf
+        #region ICollectInfoService Members
         public DateTime LastTimeSent
         {
             get

@@ -14,7 +14,7 @@ namespace Tests
     {
         const string OldRoot = "/old/Media Link";
 
-        readonly string program = Programs.CopyOfOutput("001_ConfigurationInterpreter", "net48");
+        readonly string program = Programs.CopyOfOutput("ConfigurationInterpreter", "net48");
         readonly string home = Programs.NewFolder();
         readonly string newRoot = Path.Combine(Programs.NewFolder(), "Media Link Lite");
 

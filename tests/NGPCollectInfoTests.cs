@@ -70,7 +70,7 @@ namespace Tests
 
         readonly ServiceStandIn service;
         readonly string home = Programs.NewFolder();
-        readonly string component = Programs.CopyOfOutput("002_MITETOR/example/NGPCollectInfoExample", "net48");
+        readonly string component = Programs.CopyOfOutput("MITETOR/example/NGPCollectInfoExample", "net48");
 
         public NGPCollectInfoTests(ServiceStandIn service)
         {

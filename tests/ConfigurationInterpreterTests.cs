@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs C1, C2, C3: the interpreter run as its users start it, in a copy of its output folder
+    /// The interpreter run as its users start it, in a copy of its output folder
     /// with this test's own AppSettings.config and Profiles.xml, on a new root of config files.
     /// </summary>
     public class ConfigurationInterpreterTests
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C1_MigratesEachFile()
+        public void MigratesEachFile()
         {
             WriteConfig("Profile.config", "ProfileSettings", "BackupReminder", "2", "BackupReminderDateTime", "2001-09-09 01:46:40",
                 "MappedFolder", OldRoot + "/Music", "Unknown", "x");
@@ -84,7 +84,7 @@ namespace Tests
         [Theory]
         [InlineData("Phone", "Internal Storage")]
         [InlineData("Phone Removable SD Card", "Removable SD Card")]
-        public void C2_RenamesDualVolumeProfiles(string oldName, string volume)
+        public void RenamesDualVolumeProfiles(string oldName, string volume)
         {
             string newName = "350000+" + volume;
             WriteProfile("p1", "DUAL", oldName);
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C3_AnUnconvertibleValueDeletesEveryConfigFile()
+        public void AnUnconvertibleValueDeletesEveryConfigFile()
         {
             WriteConfig("Profile.config", "ProfileSettings", "LastestSyncDate", "no date");
             WriteConfig("App.config", "ApplicationSettings", "LastUsedProfile", OldRoot + "/Profile.xml");

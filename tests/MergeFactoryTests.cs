@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The conversions that job C1 rests on, through MergeFactory as Helper calls it.
+    /// The conversions that the migration rests on, through MergeFactory as Helper calls it.
     /// </summary>
     public class MergeFactoryTests
     {

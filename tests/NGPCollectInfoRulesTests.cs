@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules that jobs N1 to N3 rest on, through the component's own classes.
+    /// The rules that sending rests on, through the component's own classes.
     /// </summary>
     public class NGPCollectInfoRulesTests
     {

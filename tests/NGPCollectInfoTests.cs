@@ -61,7 +61,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// Jobs N1, N2, N3: the example does the page script's part against a copy of the component
+    /// The example does the page script's part against a copy of the component
     /// with this test's own FenneTo.config and its own isolated storage (HOME).
     /// </summary>
     public class NGPCollectInfoTests : IClassFixture<ServiceStandIn>
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N1_SendUploadsTheXml()
+        public void SendUploadsTheXml()
         {
             string xml = "<CollectedInfo><Id>" + Guid.NewGuid() + "</Id></CollectedInfo>";
 
@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N2_LastTimeSentIsReadBackByANewProcess()
+        public void LastTimeSentIsReadBackByANewProcess()
         {
             string lastTimeSent = Send(ValidXml)[1];
 
@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_RefusalsComeBackAsErrorCodes()
+        public void RefusalsComeBackAsErrorCodes()
         {
             string tooLarge = "<CollectedInfo>" + new string('a', 1048576) + "</CollectedInfo>";
 
@@ -131,7 +131,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N1_ASchemaProviderWithoutACacheDownloadsTheSchema()
+        public void ASchemaProviderWithoutACacheDownloadsTheSchema()
         {
             string uri = "https://localhost:" + service.Port + "/NGP/1.0/schema";
 
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_TheRequestRateCheckCanBeDisabled()
+        public void TheRequestRateCheckCanBeDisabled()
         {
             Configure("https", service.Port, true);
 
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_AServiceUrlThatIsNotHttpsIsRefused()
+        public void AServiceUrlThatIsNotHttpsIsRefused()
         {
             Configure("http", service.Port, false);
 
@@ -155,7 +155,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_AServiceThatIsNotReachableIsReported()
+        public void AServiceThatIsNotReachableIsReported()
         {
             Configure("https", ServiceStandIn.FreePort(), false);
 
